@@ -462,6 +462,11 @@ public class ButtonMovingScript : MonoBehaviour
                             newGO.GetComponent<InstantiatedLetterScript>().MoveToPosition(pos, rotation);
                             instentiatedObjects.Add(newGO);
 
+                            if (letters[j].IsInStarter())
+                            {
+                                letters[j].MoveDown();
+                                break;
+                            }
 
 
 
