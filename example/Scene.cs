@@ -118,8 +118,8 @@ public class Scene
         screen.AppendLine("first:  " + Row(moving.firstRow));
         screen.AppendLine("second: " + Row(moving.secondRow));
         screen.AppendLine("stones: " + string.Join("  ", moving.letters.Select(Where)));
-        string[] panels = { "WrongAnswer", "CorrectAnswer", "LevelComplete", "TimeUp", "Tutorial", "IdleHint" };
-        screen.AppendLine("shown:  " + string.Join(" ", panels.Where(p => Shown(p))));
+        GameObject[] panels = { game.wrongAnswerPanel, game.correctAnswerPanel, game.completedPanel, game.timeUpPanel, game.tutorialScreen, level.idleHint };
+        screen.AppendLine("shown:  " + string.Join(" ", panels.Where(p => p.activeSelf).Select(p => p.name)));
         if (game.tutorialScreen.activeSelf)
         {
             screen.AppendLine($"tutorial: {game.tutorialTitle.text} {game.tutorialText.text}");
@@ -130,12 +130,6 @@ public class Scene
         return screen.ToString();
     }
 
-    private bool Shown(string name)
-    {
-        GameObject[] all = { game.wrongAnswerPanel, game.correctAnswerPanel, game.completedPanel, game.timeUpPanel, game.tutorialScreen, level.idleHint };
-        return all.First(o => o.name == name).activeSelf;
-    }
-
     private string Row(GameObject[] slots)
     {
         return string.Join(" ", slots.Where(s => s.activeSelf).Select(s => LetterAt(s.transform.position) ?? "_"));
@@ -143,15 +137,13 @@ public class Scene
 
     private string LetterAt(Vector2 position)
     {
-        foreach (ButtonControllerScript stone in moving.letters.Where(s => Vector2.Distance(s.transform.position, position) < 0.05f))
+        ButtonControllerScript stone = moving.letters.FirstOrDefault(s => Vector2.Distance(s.transform.position, position) < 0.05f);
+        GameObject letter = moving.instentiatedObjects.FirstOrDefault(l => Vector2.Distance(l.transform.position, position) < 0.05f);
+        if (stone != null)
         {
             return stone.GetComponentInChildren<tk2dTextMesh>().text;
         }
-        foreach (GameObject letter in moving.instentiatedObjects.Where(l => Vector2.Distance(l.transform.position, position) < 0.05f))
-        {
-            return "[" + letter.GetComponentInChildren<tk2dTextMesh>().text + "]";
-        }
-        return null;
+        return letter == null ? null : "[" + letter.GetComponentInChildren<tk2dTextMesh>().text + "]";
     }
 
     // Where a stone is: home, fallen, in a slot (grey: locked) or on its way.
