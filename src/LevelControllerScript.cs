@@ -119,16 +119,8 @@ public class LevelControllerScript : MonoBehaviour
             buttonMoving.firstRow[i].SetActive(i < firstName.Length);
             buttonMoving.secondRow[i].SetActive(i < secondName.Length);
         }
-        ButtonMovingScript.firstWord = new List<int>();
-        ButtonMovingScript.secondWord = new List<int>();
-        foreach (char letter in firstName)
-        {
-            ButtonMovingScript.firstWord.Add(-1);
-        }
-        foreach (char letter in secondName)
-        {
-            ButtonMovingScript.secondWord.Add(-1);
-        }
+        ButtonMovingScript.firstWord = new List<int>(new int[firstName.Length]);
+        ButtonMovingScript.secondWord = new List<int>(new int[secondName.Length]);
         ButtonMovingScript.FIRST = new bool[firstName.Length];
         ButtonMovingScript.SECOND = new bool[secondName.Length];
         ButtonMovingScript.IS_SOLVED = false;
