@@ -151,6 +151,10 @@ public class ButtonMovingScript : MonoBehaviour
         {
             endPoint = secondRow[nextPosition - LevelControllerScript.firstName.Length].transform.position;
         }
+        else
+        {
+            return;
+        }
 
         if (!firstWord.Contains(letterId) && !secondWord.Contains(letterId))
         {

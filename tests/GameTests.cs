@@ -104,6 +104,8 @@ public class GameTests
         Assert.Contains("wrongAnswer", Line("sounds:"));
         Assert.True(Shown("WrongAnswer"));
         Assert.False(ButtonMovingScript.IS_SOLVED);
+        Tap(Wrong('N'));
+        Assert.Equal(3, scene.moving.letters.Count(s => s.IsInStarter()));
         Tap("13");
         Assert.False(Shown("WrongAnswer"));
     }
