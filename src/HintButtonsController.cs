@@ -10,7 +10,7 @@ public class HintButtonsController : MonoBehaviour
     private const int _iCost1 = 3;
     private const int _iCost2 = 10;
     private const int _iCost3 = 20;
-    private bool _bCanUseSecondHint;
+    private bool _bNoStonePlaced;
     private tk2dSlicedSprite _hint1;
     private tk2dSlicedSprite _hint2;
     private tk2dSlicedSprite _hint3;
@@ -27,12 +27,12 @@ public class HintButtonsController : MonoBehaviour
         {
             if (levelController.letterButtons[i].GetComponentInChildren<tk2dSlicedSprite>().color.r <= 0.95f)
             {
-                _bCanUseSecondHint = false;
+                _bNoStonePlaced = false;
                 break;
             }
             else if (i == 11)
             {
-                _bCanUseSecondHint = true;
+                _bNoStonePlaced = true;
             }
         }
 
@@ -58,7 +58,7 @@ public class HintButtonsController : MonoBehaviour
             this.hint3Button.GetComponent<BoxCollider>().enabled = true;
         }
 
-        if (GameControllerScript.Instance.hintCount < _iCost2 || ButtonMovingScript.IS_SOLVED || this._bCanUseSecondHint)
+        if (GameControllerScript.Instance.hintCount < _iCost2 || ButtonMovingScript.IS_SOLVED || this._bNoStonePlaced)
         {
             this._hint2.SetSprite(31);
             this.hint2Button.GetComponent<BoxCollider>().enabled = false;
