@@ -275,31 +275,31 @@ public class ButtonMovingScript : MonoBehaviour
 
 
 
-        int letterId;
-        bool Isint = int.TryParse(item.gameObject.name, out letterId);
+        int slotId;
+        bool isInt = int.TryParse(item.gameObject.name, out slotId);
 
-        if (Isint)
+        if (isInt)
         {
-            letterId--;
+            slotId--;
         }
 
 
 
-        if (FIRST[letterId])
+        if (FIRST[slotId])
         {   
-            if (firstWord[letterId] != -2)
+            if (firstWord[slotId] != -2)
             {
 
 
 
-                if (letters[firstWord[letterId]].CanBeRemoved())
+                if (letters[firstWord[slotId]].CanBeRemoved())
                 {
-                    letters[firstWord[letterId]].MoveToStarter();
+                    letters[firstWord[slotId]].MoveToStarter();
 
-                    FIRST[letterId] = false;
+                    FIRST[slotId] = false;
                     
                     FindNextPosition();
-                    firstWord[letterId] = -1;
+                    firstWord[slotId] = -1;
                     AudioControllerScript.Instance.PlayRemoving();
 
 
@@ -600,27 +600,27 @@ public class ButtonMovingScript : MonoBehaviour
         {
             GameControllerScript.Instance.WrongAnswerOut();
         }
-        int letterId;
+        int slotId;
 
-        bool Isint = int.TryParse(item.gameObject.name, out letterId);
+        bool isInt = int.TryParse(item.gameObject.name, out slotId);
 
-        if (Isint)
+        if (isInt)
         {
-            letterId--;
+            slotId--;
         }
 
-        print(letterId);
+        print(slotId);
 
-        if (SECOND[letterId - 9])
+        if (SECOND[slotId - 9])
         {
-            print("index" + secondWord[letterId - 9]);
-            if (secondWord[letterId - 9] != -2)
+            print("index" + secondWord[slotId - 9]);
+            if (secondWord[slotId - 9] != -2)
             {
 
-                letters[secondWord[letterId - 9]].MoveToStarter();
-                SECOND[letterId - 9] = false;
+                letters[secondWord[slotId - 9]].MoveToStarter();
+                SECOND[slotId - 9] = false;
                 FindNextPosition();
-                secondWord[letterId - 9] = -1;
+                secondWord[slotId - 9] = -1;
                 AudioControllerScript.Instance.PlayRemoving();
             }
         }
