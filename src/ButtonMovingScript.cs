@@ -383,10 +383,8 @@ public class ButtonMovingScript : MonoBehaviour
 
 
 
-                            Vector3 pos = Vector3.zero;
-                            Quaternion rotation = new Quaternion(0, 0, 0, 0);
-                            pos = firstRow[i].transform.position;
-                            rotation = firstRow[i].transform.localRotation;
+                            Vector3 pos = firstRow[i].transform.position;
+                            Quaternion rotation = firstRow[i].transform.localRotation;
 
 
 
@@ -449,10 +447,8 @@ public class ButtonMovingScript : MonoBehaviour
                             newGO.GetComponentInChildren<tk2dSlicedSprite>().color = new Color32(106, 116, 118, 255);
 
 
-                            Vector3 pos = Vector3.zero;
-                            Quaternion rotation = new Quaternion(0, 0, 0, 0);
-                            pos = secondRow[i].transform.position;
-                            rotation = secondRow[i].transform.localRotation;
+                            Vector3 pos = secondRow[i].transform.position;
+                            Quaternion rotation = secondRow[i].transform.localRotation;
 
 
 
@@ -1153,7 +1149,7 @@ public class ButtonMovingScript : MonoBehaviour
             Vector3 nextLetterPosition = Vector3.zero;
             for (int i = 0; i < letters.Length; i++)
             {
-                if (LevelControllerScript.firstName[nextPosition + 1] != letters[i].GetComponentInChildren<tk2dTextMesh>().text[0] && letters[i].GetComponent<ButtonControllerScript>().IsInStarter())
+                if (LevelControllerScript.firstName[nextPosition + 1] != letters[i].GetComponentInChildren<tk2dTextMesh>().text[0] && letters[i].IsInStarter())
                 {
                     nextLetterPosition = letters[i].transform.position;
                     idOfHandPosition = i;
@@ -1195,7 +1191,7 @@ public class ButtonMovingScript : MonoBehaviour
                 print(nextLetterPosition);
                 for (int i = 0; i < letters.Length; i++)
                 {
-                    if (LevelControllerScript.firstName[nextPosition + 1] == letters[i].GetComponentInChildren<tk2dTextMesh>().text[0] && letters[i].GetComponent<ButtonControllerScript>().IsInStarter())
+                    if (LevelControllerScript.firstName[nextPosition + 1] == letters[i].GetComponentInChildren<tk2dTextMesh>().text[0] && letters[i].IsInStarter())
                     {
 
                         nextLetterPosition = letters[i].transform.position;
@@ -1224,7 +1220,7 @@ public class ButtonMovingScript : MonoBehaviour
                     if (LevelControllerScript.firstName[nextPosition + 1] != letters[i].GetComponentInChildren<tk2dTextMesh>().text[0] &&
                         letters[i].GetComponentInChildren<tk2dTextMesh>().text[0] != LevelControllerScript.firstName[2] && letters[i].GetComponentInChildren<tk2dTextMesh>().text[0] != LevelControllerScript.firstName[0]
                         && letters[i].GetComponentInChildren<tk2dTextMesh>().text[0] != LevelControllerScript.firstName[4]
-                         && letters[i].GetComponent<ButtonControllerScript>().IsInStarter())
+                         && letters[i].IsInStarter())
                     {
 
 
