@@ -334,7 +334,7 @@ public class ButtonMovingScript : MonoBehaviour
 
 
 
-        if (GameControllerScript.Instance.hintCount < 3)
+        if (GameControllerScript.Instance.hintCount < HintButtonsController._iCost1)
         {
             return;
         }
@@ -355,7 +355,7 @@ public class ButtonMovingScript : MonoBehaviour
 
 
         AudioControllerScript.Instance.PlayUseHint1Sound();
-        GameControllerScript.Instance.hintCount -= 3;
+        GameControllerScript.Instance.hintCount -= HintButtonsController._iCost1;
         GameControllerScript.Instance.SetHint();
         GameControllerScript.Instance.SaveHints();
 
@@ -490,7 +490,7 @@ public class ButtonMovingScript : MonoBehaviour
         {
             return;
         }
-        if (GameControllerScript.Instance.hintCount < 10)
+        if (GameControllerScript.Instance.hintCount < HintButtonsController._iCost2)
         {
             return;
         }
@@ -508,7 +508,7 @@ public class ButtonMovingScript : MonoBehaviour
 
 
         AudioControllerScript.Instance.PlayUseHint2Sound();
-        GameControllerScript.Instance.hintCount -= 10;
+        GameControllerScript.Instance.hintCount -= HintButtonsController._iCost2;
         GameControllerScript.Instance.SetHint();
         GameControllerScript.Instance.SaveHints();
 
@@ -858,7 +858,7 @@ public class ButtonMovingScript : MonoBehaviour
             GameControllerScript.Instance.ToDefaultPosition();
         }
 
-        if (GameControllerScript.Instance.hintCount < 20)
+        if (GameControllerScript.Instance.hintCount < HintButtonsController._iCost3)
         {
             return;
         }
@@ -872,7 +872,7 @@ public class ButtonMovingScript : MonoBehaviour
             GameControllerScript.Instance.WrongAnswerOut();
         }
 
-        GameControllerScript.Instance.hintCount -= 20;
+        GameControllerScript.Instance.hintCount -= HintButtonsController._iCost3;
         GameControllerScript.Instance.SetHint();
         GameControllerScript.Instance.SaveHints();
 

@@ -7,9 +7,9 @@ public class HintButtonsController : MonoBehaviour
     public GameObject hint3Button;
     public LevelControllerScript levelController;
 
-    private const int _iCost1 = 3;
-    private const int _iCost2 = 10;
-    private const int _iCost3 = 20;
+    public const int _iCost1 = 3;
+    public const int _iCost2 = 10;
+    public const int _iCost3 = 20;
     private bool _bNoStonePlaced;
     private tk2dSlicedSprite _hint1;
     private tk2dSlicedSprite _hint2;
